@@ -25,7 +25,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component, new() { var c = new T(); c.gameObject = this; components.Add(c); return c; }
 		public void SetActive(bool value) { self = value; }
 		public bool activeSelf { get { return self; } }
-		public bool active { get { return self; } set { self = value; } }
+		public bool active { get { return self; } }
 		public bool activeInHierarchy { get { return self && (!transform.parent || transform.parent.gameObject.activeInHierarchy); } }
 		public static GameObject Find(string name) { return all.Find(g => g.name == name && g.activeInHierarchy); }
 		public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }

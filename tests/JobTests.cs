@@ -58,6 +58,7 @@ public class JobTests
 		var p2 = P(2);
 		Scene.Run("w", 12);
 		Assert.Equal(playerState.TUNNEL, p2.state);
+		Assert.True(p2.audio.isPlaying && p2.audio.clip == p2.tunnelSnd);
 		Assert.Equal(Obj("World1").transform, p2.transform.parent);
 		Scene.Run("w", 20);
 		Assert.Equal(playerState.MOVE, p2.state);
@@ -84,7 +85,7 @@ public class JobTests
 	{
 		Scene.Run("d", 25);
 		Assert.True(Obj("T2").activeSelf);
-		Assert.True(Obj("T1").activeSelf);
+		Assert.True(Obj("T1").activeSelf && Obj("T1").audio.isPlaying);
 		Scene.Run("-", 62);
 		Assert.False(Obj("T1").activeSelf);
 	}
