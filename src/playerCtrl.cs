@@ -91,10 +91,10 @@ public void FixedUpdate () {
 	// Restores full opacity once the no-tunnel window after a tunnel has passed.
 	if(Time.time-timeAfterTunnel>noTunnelDuration)
 	{
-		SpriteRenderer myani = spr.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
-		Color color = myani.color;
+		SpriteRenderer sprRenderer = spr.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+		Color color = sprRenderer.color;
        	color.a = 1f;
-		myani.color = color;
+		sprRenderer.color = color;
 	}
 	// The effect marks which player currently takes input.
 	if(hasControl)
@@ -170,7 +170,6 @@ public void removeTrailTail()
 {
 	while(trailPnts.Count>0)
 	{
-		Vector3 pnt=trailPnts[0];
 		float tm=trailTime[0];
 		if(Time.time-tm>trailDuration)
 		{
@@ -210,11 +209,11 @@ public IEnumerator findLoop()
 	GameObject pl1=GameObject.Find("playerWrapper1");
 	GameObject pl2=GameObject.Find("playerWrapper2");
 	
-	const int num1=10;
+	const int minTrailPnts=10;
 	
 	GameObject world1=GameObject.Find("World1");
 	GameObject world2=GameObject.Find("World2");
-	if(trailPnts.Count<10)
+	if(trailPnts.Count<minTrailPnts)
 		yield break;
 		
 	// Only the newest segment of this trail is tested against the others.
@@ -235,12 +234,12 @@ public IEnumerator findLoop()
 		if(this.gameObject==pl2 && playerObjs[i].transform.parent==world2.transform && trailPnts==trailPntsOther)
 			continue;
 			
-		if(trailPntsOther.Count<10)
+		if(trailPntsOther.Count<minTrailPnts)
 			continue;
 		
 		// Segments touching the newest nine points are skipped, so a trail never matches the
 		// segment it just laid.
-		for(var j=trailPntsOther.Count-num1; j>0; j--)
+		for(var j=trailPntsOther.Count-minTrailPnts; j>0; j--)
 		{
 			Vector3 p3=trailPntsOther[j];
 			Vector3 p4=trailPntsOther[j-1];
@@ -300,10 +299,10 @@ public IEnumerator setTunnelPara(int worldIdx, int idxFromTail)
 	audio.Stop();
 	// Starts the no-tunnel window at half opacity; FixedUpdate restores it after noTunnelDuration.
 	timeAfterTunnel=Time.time;
-	SpriteRenderer myani = spr.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
-	Color color = myani.color;
+	SpriteRenderer sprRenderer = spr.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+	Color color = sprRenderer.color;
     color.a = 0.5f;
-	myani.color = color;
+	sprRenderer.color = color;
 }
 
 
@@ -316,23 +315,18 @@ public IEnumerator setTunnelPara(int worldIdx, int idxFromTail)
 /// </summary>
 public bool lineIntersect(Vector2 p1,Vector2 p2,Vector2 p3,Vector2 p4)
 { 
-    // Get A,B,C,D of first line - points : ps1 to pe1
-	var ps1=p1;
-	var pe1=p2;
-	var ps2=p3;
-	var pe2=p4;
-	
-    Vector2 A1 = pe1-ps1;
-    // Get A,B,C of second line - points : ps2 to pe2
-    Vector2 A2 = ps2-pe2;
+    // Get A,B,C,D of first line - points : p1 to p2
+    Vector2 A1 = p2-p1;
+    // Get A,B,C of second line - points : p3 to p4
+    Vector2 A2 = p3-p4;
   
     // Get delta and check if the lines are parallel
     float h = A2.x*A1.y - A1.x*A2.y;
     if(h == 0)
        return false;
     
-    // Get A,B of second line - points : ps2 to pe2
-    Vector2 A3 = ps1-ps2;
+    // Get A,B of second line - points : p3 to p4
+    Vector2 A3 = p1-p3;
     
 	// Example: (0,0)-(2,0) against (1,-1)-(1,1) gives h 4, a2 2 and b2 2, so t1 and t2 are 0.5 and
 	// the result is true.
@@ -340,13 +334,8 @@ public bool lineIntersect(Vector2 p1,Vector2 p2,Vector2 p3,Vector2 p4)
 	var b2 = A1.x * A3.y - A1.y * A3.x;
 
 	
-	float deno=h;
-	float a=a2;
-	float b=b2;
-	
-	//return 0 if deno==0
-    var t1 =  (deno==0)?0 : a/deno;
-    var t2 =  (deno==0)?0 : b/deno;
+    var t1 =  a2/h;
+    var t2 =  b2/h;
 
    //0~1
 	var isIntersect= t1>=0 && t1<=1 &&  t2>=0 && t2<=1 ;
