@@ -34,7 +34,7 @@ public class FPSCounter : MonoBehaviour
 		
         if( timeleft <= 0.0f )
 		{
-			guiText.text = "" + (accum/frames).ToString("f2") + " " + GameGlobal.targetRes.x  + " " + GameGlobal.targetRes.y ;
+			guiText.text = (accum/frames).ToString("f2") + " " + GameGlobal.targetRes.x  + " " + GameGlobal.targetRes.y ;
 			timeleft = updateInterval;
 			accum = 0;
 			frames = 0;

@@ -37,11 +37,10 @@ public class exitCtrl : MonoBehaviour
 	/// </summary>
 	public IEnumerator OnTriggerEnter2D(Collider2D other)
 	{
-		var isActivate=true;
 		triggerCnt++;
 		
 		// With once set only the first entry acts, but the count still rises on every later entry.
-		if(once==isActivate && triggerCnt >1)
+		if(once && triggerCnt >1)
 			yield break;
 		
 		// The 1.2 s pause only happens when the source is idle; otherwise the stage switches at

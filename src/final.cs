@@ -31,11 +31,10 @@ public class final : MonoBehaviour
     /// </summary>
     public void checkAllTriggered()
     {
-    	var activeTag=true;
     	var allTriggered=true;
 		for(var i=0; i<triggers.GetLength(0); i++)
 		{
-			if (triggers[i].gameObject.active==activeTag)
+			if (triggers[i].gameObject.active)
 				allTriggered=false;
 		} 
 		

@@ -24,11 +24,10 @@ public class triggerWrapper : MonoBehaviour
 	
 	public void finalSetup()
 	{
-		var activeTag=true;
 		var allTriggered=true;
 		for(var i=0; i<triggers.GetLength(0); i++)
 		{
-			if (triggers[i].gameObject.active==activeTag)
+			if (triggers[i].gameObject.active)
 				allTriggered=false;
 		}
 		
@@ -45,11 +44,10 @@ public class triggerWrapper : MonoBehaviour
     /// </summary>
     public void checkAllTriggered()
     {
-    	var activeTag=true;
     	var allTriggered=true;
 		for(var i=0; i<triggers.GetLength(0); i++)
 		{
-			if (triggers[i].gameObject.active==activeTag)
+			if (triggers[i].gameObject.active)
 				allTriggered=false;
 		} 
 		
