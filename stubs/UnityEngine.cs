@@ -20,13 +20,13 @@ namespace UnityEngine
 		public static List<GameObject> all = new List<GameObject>();
 		public List<Component> components = new List<Component>();
 		public Transform transform;
-		bool self = true;
+		bool isActiveSelf = true;
 		public GameObject(string name) { this.name = name; transform = AddComponent<Transform>(); all.Add(this); }
 		public T AddComponent<T>() where T : Component, new() { var c = new T(); c.gameObject = this; components.Add(c); return c; }
-		public void SetActive(bool value) { self = value; }
-		public bool activeSelf { get { return self; } }
-		public bool active { get { return self; } }
-		public bool activeInHierarchy { get { return self && (!transform.parent || transform.parent.gameObject.activeInHierarchy); } }
+		public void SetActive(bool value) { isActiveSelf = value; }
+		public bool activeSelf { get { return isActiveSelf; } }
+		public bool active { get { return isActiveSelf; } }
+		public bool activeInHierarchy { get { return isActiveSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy); } }
 		public static GameObject Find(string name) { return all.Find(g => g.name == name && g.activeInHierarchy); }
 		public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }
 		public AudioSource audio { get { return GetComponent(typeof(AudioSource)) as AudioSource; } }
@@ -46,17 +46,17 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		public Vector3 localPosition;
-		Transform up;
+		Transform parentTransform;
 		List<Transform> children = new List<Transform>();
 		public Transform parent
 		{
-			get { return up; }
-			set { if (up) up.children.Remove(this); up = value; if (up) up.children.Add(this); }
+			get { return parentTransform; }
+			set { if (parentTransform) parentTransform.children.Remove(this); parentTransform = value; if (parentTransform) parentTransform.children.Add(this); }
 		}
 		public Vector3 position
 		{
-			get { return up ? up.position + localPosition : localPosition; }
-			set { localPosition = up ? value - up.position : value; }
+			get { return parentTransform ? parentTransform.position + localPosition : localPosition; }
+			set { localPosition = parentTransform ? value - parentTransform.position : value; }
 		}
 		public Transform Find(string name) { return children.Find(c => c.gameObject.name == name); }
 		public int childCount { get { return children.Count; } }
